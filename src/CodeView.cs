@@ -78,12 +78,12 @@ namespace VerifyConfigTool
         protected virtual void DrawMagnifier(Graphics g, Point pt)
         {
             //编辑区域为15x15,放大7倍 = 105x105
-            Color clr = Color.Transparent;
+            Color clr = Color.FromArgb(0, 0, 0, 0);
             if (null != _Image && pt.X < _Image.Width
                 && pt.Y < _Image.Height)
             {
                 // The image is drawn at 0,0, so the pointer position is also the pixel position;
-                // off the image the colour stays Transparent and shows as 0,0,0,0.
+                // off the image the colour stays 0,0,0,0.
                 clr = ((Bitmap)_Image).GetPixel(pt.X, pt.Y);//在这里处理，第一次比在绘制放大图片时要快很多
             }
             Bitmap ib = new Bitmap(15, 15);
