@@ -9,12 +9,10 @@ namespace VerifyConfigTool
 {
     public class CodeViewTests : IDisposable
     {
-        // Drives the control as a host program would: the pointer's events, a click, and a paint
-        // into a bitmap.
+        // Sends the pointer's events and a click as a host would, and paints into a bitmap.
         class View : CodeView
         {
-            public void Hover() { OnMouseEnter(EventArgs.Empty); }
-            public void HoverAt(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0)); }
+            public void Hover(int x, int y) { OnMouseEnter(EventArgs.Empty); OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0)); }
             public void Unhover() { OnMouseLeave(EventArgs.Empty); }
             public void ClickOn() { OnClick(EventArgs.Empty); }
             public Bitmap PaintToBitmap()
@@ -33,6 +31,7 @@ namespace VerifyConfigTool
         private readonly Form form = new Form();
         private readonly TextBox other = new TextBox();
         private readonly View view = new View();
+        private readonly Bitmap image = new Bitmap(40, 40);
         private int invalidated;
 
         public CodeViewTests()
@@ -44,6 +43,10 @@ namespace VerifyConfigTool
             form.Show();
             other.Focus();
             view.Invalidated += (s, e) => invalidated++;
+            // Each pixel of its own opaque colour; the blue byte needs a padded hex digit.
+            for (int y = 0; y < 40; y++)
+                for (int x = 0; x < 40; x++)
+                    image.SetPixel(x, y, Color.FromArgb(255, x * 6, y * 6, 10));
         }
 
         public void Dispose()
@@ -51,31 +54,21 @@ namespace VerifyConfigTool
             form.Dispose();
         }
 
-        // 40x40 opaque pixels, each of its own colour; the blue byte needs a padded hex digit.
-        private static Bitmap Gradient()
+        // Paints with the pointer at x,y; the two text lines of the panel at left,top stand
+        // over black.
+        private Bitmap AssertReading(int x, int y, int left, int top, string msg)
         {
-            Bitmap bmp = new Bitmap(40, 40);
-            for (int y = 0; y < 40; y++)
-                for (int x = 0; x < 40; x++)
-                    bmp.SetPixel(x, y, Color.FromArgb(255, x * 6, y * 6, 10));
-            return bmp;
-        }
-
-        // Paints with the pointer at x,y and checks the two text lines below the zoomed image in
-        // the panel rc, where they stand over black.
-        private Bitmap AssertReading(int x, int y, Rectangle rc, string msg)
-        {
-            view.HoverAt(x, y);
+            view.Hover(x, y);
             Bitmap painted = view.PaintToBitmap();
-            Bitmap expected = new Bitmap(painted.Width, painted.Height);
+            Bitmap expected = new Bitmap(300, 300);
             using (Graphics g = Graphics.FromImage(expected))
             {
                 g.Clear(Color.Black);
-                g.DrawString(msg, view.Font, Brushes.White, rc.X + 3, rc.Y + 3 + 3 + 105);
+                g.DrawString(msg, view.Font, Brushes.White, left + 3, top + 111);
             }
-            for (int j = rc.Y + 111; j < rc.Y + 111 + view.Font.Height * 2; j++)
-                for (int i = rc.X + 3; i < rc.Right; i++)
-                    Assert.Equal(expected.GetPixel(i, j).ToArgb(), painted.GetPixel(i, j).ToArgb());
+            for (int j = top + 111; j < top + 111 + view.Font.Height * 2; j++)
+                for (int i = left + 3; i < left + 111; i++)
+                    Assert.Equal(expected.GetPixel(i, j), painted.GetPixel(i, j));
             return painted;
         }
 
@@ -83,40 +76,34 @@ namespace VerifyConfigTool
         public void ShowsTheImageOverBlackOnce()
         {
             Assert.Equal(Color.Black.ToArgb(), view.PaintToBitmap().GetPixel(5, 5).ToArgb());
-            Bitmap image = Gradient();
             view.Image = image;
             view.Image = image;
             Assert.Equal(1, invalidated);
             Bitmap painted = view.PaintToBitmap();
-            Assert.Equal(image.GetPixel(30, 10).ToArgb(), painted.GetPixel(30, 10).ToArgb());
+            Assert.Equal(image.GetPixel(30, 10), painted.GetPixel(30, 10));
             Assert.Equal(Color.Black.ToArgb(), painted.GetPixel(100, 100).ToArgb());
         }
 
         [Fact]
         public void MagnifierShowsTheCellsAndTheColourUnderThePointer()
         {
-            Bitmap image = Gradient();
             view.Image = image;
-            view.Hover();
-            Rectangle rc = new Rectangle(40, 40, 111, 111 + view.Font.Height * 3);
-            Bitmap painted = AssertReading(20, 20, rc, "255,120,120,10\r\n0xFF78780A");
-            int argb = image.GetPixel(20, 20).ToArgb();
-            Assert.Equal(argb, painted.GetPixel(43 + 7 * 7 + 3, 43 + 7 * 7 + 3).ToArgb());
-            Assert.Equal(argb, painted.GetPixel(rc.Right - 7, rc.Bottom - 7).ToArgb());
-            // Cell i,j shows source pixel 13+i,13+j; the cross lines and centre frame cover rows
-            // and columns 6 to 8.
-            for (int j = 0; j < 15 * 7; j++)
-                for (int i = 0; i < 15 * 7; i++)
+            Bitmap painted = AssertReading(20, 20, 40, 40, "255,120,120,10\r\n0xFF78780A");
+            Color clr = image.GetPixel(20, 20);
+            Assert.Equal(clr, painted.GetPixel(43 + 7 * 7 + 3, 43 + 7 * 7 + 3));
+            Assert.Equal(clr, painted.GetPixel(151 - 7, 151 + view.Font.Height * 3 - 7));
+            // Cell i,j shows pixel 13+i,13+j; cross lines and centre frame cover rows and columns 6 to 8.
+            for (int j = 0; j < 105; j++)
+                for (int i = 0; i < 105; i++)
                     if (Math.Abs(i / 7 - 7) > 1 && Math.Abs(j / 7 - 7) > 1)
-                        Assert.Equal(image.GetPixel(13 + i / 7, 13 + j / 7).ToArgb(), painted.GetPixel(43 + i, 43 + j).ToArgb());
+                        Assert.Equal(image.GetPixel(13 + i / 7, 13 + j / 7), painted.GetPixel(43 + i, 43 + j));
         }
 
         [Fact]
         public void LeavingRemovesTheMagnifierAndClickingFocuses()
         {
-            view.Image = Gradient();
-            view.Hover();
-            view.HoverAt(20, 20);
+            view.Image = image;
+            view.Hover(20, 20);
             invalidated = 0;
             view.Unhover();
             Assert.Equal(1, invalidated);
@@ -129,11 +116,9 @@ namespace VerifyConfigTool
         [Fact]
         public void PanelFlipsAtTheRightAndBottomEdgesAndReadsZeroOffTheImage()
         {
-            view.Image = Gradient();
-            view.Hover();
-            int height = 111 + view.Font.Height * 3;
-            AssertReading(280, 20, new Rectangle(280 - 10 - 111, 40, 111, height), "0,0,0,0\r\n0x00000000");
-            AssertReading(20, 280, new Rectangle(40, 280 - 10 - height, 111, height), "0,0,0,0\r\n0x00000000");
+            view.Image = image;
+            AssertReading(280, 20, 280 - 10 - 111, 40, "0,0,0,0\r\n0x00000000");
+            AssertReading(20, 280, 40, 280 - 10 - 111 - view.Font.Height * 3, "0,0,0,0\r\n0x00000000");
         }
     }
 }
