@@ -79,8 +79,8 @@ namespace VerifyConfigTool
         {
             //编辑区域为15x15,放大7倍 = 105x105
             Color clr = Color.FromArgb(0, 0, 0, 0);
-            if (null != _Image && pt.X < _Image.Width
-                && pt.Y < _Image.Height)
+            if (null != _Image && pt.X >= 0 && pt.X < _Image.Width
+                && pt.Y >= 0 && pt.Y < _Image.Height)
             {
                 // The image is drawn at 0,0, so the pointer position is also the pixel position;
                 // off the image the colour stays 0,0,0,0.

@@ -119,6 +119,8 @@ namespace VerifyConfigTool
             view.Image = image;
             AssertReading(280, 20, 280 - 10 - 111, 40, "0,0,0,0\r\n0x00000000");
             AssertReading(20, 280, 40, 280 - 10 - 111 - view.Font.Height * 3, "0,0,0,0\r\n0x00000000");
+            // A drag that holds capture goes on past the left and top edges.
+            AssertReading(-5, -5, 15, 15, "0,0,0,0\r\n0x00000000");
         }
     }
 }
